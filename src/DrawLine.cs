@@ -491,7 +491,7 @@ namespace SimpleRegression
 			this.saveFileDialog1.FileName = "";
 			this.saveFileDialog1.Filter = "Bitmap File (*.bmp)|*.bmp";
 		if(this.saveFileDialog1.ShowDialog() != DialogResult.Cancel) {
-			this.pictureBox1.Image.Save(this.saveFileDialog1.FileName);
+			this.pictureBox1.Image.Save(this.saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
 			MessageBox.Show(this.saveFileDialog1.FileName + " was saved.");
 		}
 	}

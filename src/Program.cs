@@ -1,0 +1,39 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+using System.Linq;
+
+
+namespace SimpleRegression
+{
+	public static class Program
+	{
+		/// <summary>
+		/// Started as SimpleRegression.exe DATA.csv REPORT.txt. DATA.csv has the column names X,Y
+		/// on its first line and a pair x,y on every further line.
+		/// </summary>
+		[STAThread]
+		public static void Main(string[] args)
+		{
+			string[] lines = File.ReadAllLines(args[0]).Where(l => l.Trim() != "").ToArray();
+			string[] names = lines[0].Split(',');
+			string[][] rows = lines.Skip(1).Select(l => l.Split(',')).ToArray();
+			
+			Module1.fy = rows.Select(c => double.Parse(c[0])).ToArray();
+			Module1.fx = rows.Select(c => double.Parse(c[1])).ToArray();
+			Module1.fz = rows.Length;
+			Module1.fr = Module1.fz - 2;
+			Module1.fw = Module1.fy.Min();
+			Module1.fv = Module1.fy.Max();
+			Module1.fu = Module1.fx.Min();
+			Module1.ft = Module1.fx.Max();
+			
+			using (StreamWriter fout = new StreamWriter(args[1])) {
+				DrawLine form = new DrawLine();
+				form.SetForm(form, fout);
+				form.SetValue(names[0].Trim(), names[1].Trim());
+				Application.Run(form);
+			}
+		}
+	}
+}
