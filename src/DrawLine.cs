@@ -277,8 +277,13 @@ namespace SimpleRegression
 			n = this.pictureBox1.Width;
 			acc = this.pictureBox1.Height;
 			// A new bitmap and Graphics are made on every Draw, so each redraw starts from a blank
-			// chart.
+			// chart. The previous ones are disposed.
+			System.Drawing.Image old = this.pictureBox1.Image;
 			this.pictureBox1.Image = new System.Drawing.Bitmap(n, acc);
+			if (old != null) {
+				this.g.Dispose();
+				old.Dispose();
+			}
 			this.g = System.Drawing.Graphics.FromImage(this.pictureBox1.Image);
 			
 			//背景は白に塗りつぶす
@@ -490,7 +495,7 @@ namespace SimpleRegression
 			// The file name is cleared so each save starts without the previous name.
 			this.saveFileDialog1.FileName = "";
 			this.saveFileDialog1.Filter = "Bitmap File (*.bmp)|*.bmp";
-		if(this.saveFileDialog1.ShowDialog() != DialogResult.Cancel) {
+		if(this.pictureBox1.Image != null && this.saveFileDialog1.ShowDialog() != DialogResult.Cancel) {
 			this.pictureBox1.Image.Save(this.saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
 			MessageBox.Show(this.saveFileDialog1.FileName + " was saved.");
 		}

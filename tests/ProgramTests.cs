@@ -8,7 +8,7 @@ namespace SimpleRegression
 {
 	/// <summary>
 	/// Starts the program through Program.Main and clicks its buttons once the window is idle.
-	/// Both tests are in one class, since they share Module1 and the message loop.
+	/// All tests are in one class, since they share Module1 and the message loop.
 	/// </summary>
 	public class ProgramTests
 	{
@@ -61,6 +61,35 @@ namespace SimpleRegression
 			Assert.Equal(8.0, Module1.fv);
 			Assert.Contains("  r = -0.", report);
 			Assert.Equal(report.IndexOf("Y = "), report.LastIndexOf("Y = "));
+		}
+		
+		[Fact]
+		public void SaveWritesABitmapOnlyAfterDraw()
+		{
+			string chart = Path.GetTempFileName() + ".bmp";
+			Exception error = null;
+			Run("x,y\n1,2\n2,3\n3,5\n", form => {
+				// A dialog that opens is accepted, with the chart's name typed into the save
+				// dialog's focused box, as a user would do.
+				EventHandler accept = delegate {
+					Form open = Application.OpenForms[Application.OpenForms.Count - 1];
+					if (open != form) {
+						if (open.ActiveControl is ComboBox) {
+							open.ActiveControl.Text = chart;
+						}
+						open.AcceptButton.PerformClick();
+					}
+				};
+				Application.Idle += accept;
+				error = Record.Exception(() => Click(form, "buttonSave"));
+				Click(form, "buttonDraw");
+				Click(form, "buttonSave");
+				Application.Idle -= accept;
+				Click(form, "buttonClose");
+			});
+			
+			Assert.Null(error);
+			Assert.Equal("BM", File.ReadAllText(chart).Substring(0, 2));
 		}
 	}
 }
