@@ -192,26 +192,26 @@ namespace SimpleRegression
 		}
 		
 		/// <summary>
-		/// Maps a data X value linearly from [fw, fv] onto pixels [x0, x1]. Example: x0 = 100, x1 =
-		/// 900, fw = 0, fv = 10 and vx = 5 give 500.
+		/// Maps a data X value linearly from [xLower, xUpper] onto pixels [x0, x1]. Example: x0 = 100, x1 =
+		/// 900, xLower = 0, xUpper = 10 and vx = 5 give 500.
 		/// </summary>
 		private int PosX(double vx)
 		{
 			int bx = this.x0;
 			
-			return ((int)(((this.x1 - bx) * (vx - Module1.fw)) / (Module1.fv - Module1.fw) + bx));
+			return ((int)(((this.x1 - bx) * (vx - Module1.xLower)) / (Module1.xUpper - Module1.xLower) + bx));
 			
 		}
 		
 		/// <summary>
-		/// Maps a data Y value from [fu, ft] onto pixels [y0, y1]. Pixel Y grows downward, so fu
+		/// Maps a data Y value from [yLower, yUpper] onto pixels [y0, y1]. Pixel Y grows downward, so yLower
 		/// lands at the lower pixel row y0.
 		/// </summary>
 		private int PosY(double vy)
 		{
 			int by = this.y0;
 			
-			return ((int)(by - (by - this.y1) * (vy - Module1.fu) / (Module1.ft - Module1.fu)));
+			return ((int)(by - (by - this.y1) * (vy - Module1.yLower) / (Module1.yUpper - Module1.yLower)));
 			
 		}
 		
@@ -238,10 +238,10 @@ namespace SimpleRegression
 		/// writes above the chart.
 		/// </summary>
 		public void SetValue(string vLabelX, string vLabelY) {
-			this.textBoxXU.Text = Module1.fv.ToString();
-			this.textBoxXL.Text = ((double)(Module1.fw)).ToString();
-			this.textBoxYU.Text = ((double)(Module1.ft)).ToString();
-			this.textBoxYL.Text = ((double)(Module1.fu)).ToString();
+			this.textBoxXU.Text = Module1.xUpper.ToString();
+			this.textBoxXL.Text = ((double)(Module1.xLower)).ToString();
+			this.textBoxYU.Text = ((double)(Module1.yUpper)).ToString();
+			this.textBoxYL.Text = ((double)(Module1.yLower)).ToString();
 			
 			this.labelX = vLabelX;
 			this.labelY = vLabelY;
@@ -293,10 +293,10 @@ namespace SimpleRegression
 			// The axis limits are read back from the text boxes on every Draw, overwriting the
 			// shared Module1 values that SetValue copied in. A value that double.Parse cannot read
 			// throws here.
-			Module1.fw = double.Parse(this.textBoxXL.Text);
-			Module1.fv = double.Parse(this.textBoxXU.Text);
-			Module1.fu = double.Parse(this.textBoxYL.Text);
-			Module1.ft = double.Parse(this.textBoxYU.Text);
+			Module1.xLower = double.Parse(this.textBoxXL.Text);
+			Module1.xUpper = double.Parse(this.textBoxXU.Text);
+			Module1.yLower = double.Parse(this.textBoxYL.Text);
+			Module1.yUpper = double.Parse(this.textBoxYU.Text);
 			
 			// The plot area spans 10%–90% of the width and 15%–90% of the height. The top margin
 			// leaves room for the axis label and coefficient lines.
@@ -307,8 +307,8 @@ namespace SimpleRegression
 			
 			// フレーム書き込み
 			System.Drawing.Pen dr = new System.Drawing.Pen(System.Drawing.Color.Black, 3);
-			g.DrawRectangle(dr, this.PosX(Module1.fw), this.PosY(Module1.ft), this.PosX(Module1.fv) - this.PosX(Module1.fw),
-			                this.PosY(Module1.fu) - this.PosY(Module1.ft));
+			g.DrawRectangle(dr, this.PosX(Module1.xLower), this.PosY(Module1.yUpper), this.PosX(Module1.xUpper) - this.PosX(Module1.xLower),
+			                this.PosY(Module1.yLower) - this.PosY(Module1.yUpper));
 			
 			// The dot radius is 1% of the picture height, so dots scale with the window.
 			size_r = (int)(acc * 0.01);
@@ -322,34 +322,34 @@ namespace SimpleRegression
 			string data;
 			
 			// X, Y軸の最大値・最小値の表示
-			str2 = Module1.fw.ToString();
+			str2 = Module1.xLower.ToString();
 			size = g.MeasureString(str2, font);
 			// The factor is negative, so subtracting it moves the X-limit labels 0.3 of a text
 			// height below the frame's bottom edge.
 			HalfHeight = (int)(size.Height * (-0.3));
-			this.g.DrawString(str2, font, br1, this.PosX(Module1.fw), this.PosY(Module1.fu) - HalfHeight);
+			this.g.DrawString(str2, font, br1, this.PosX(Module1.xLower), this.PosY(Module1.yLower) - HalfHeight);
 			
-			str1 = Module1.fv.ToString();
+			str1 = Module1.xUpper.ToString();
 			size = g.MeasureString(str1, font);
 			HalfHeight = (int)(size.Height * (-0.3));
-			float X2 = (this.PosX(Module1.fv));
-			this.g.DrawString(str1, font, br1, X2 - size.Width, this.PosY(Module1.fu) - HalfHeight);
+			float X2 = (this.PosX(Module1.xUpper));
+			this.g.DrawString(str1, font, br1, X2 - size.Width, this.PosY(Module1.yLower) - HalfHeight);
 			
 			// 半角スペースの大きさをチェック
 			System.Drawing.SizeF Yspace = g.MeasureString(" ", font);
 			int nSpaceYWidth = (int)Yspace.Width;
 			
-			str1 = Module1.fu.ToString();
+			str1 = Module1.yLower.ToString();
 			size = g.MeasureString(str1, font);
-			float gY = (this.PosY(Module1.fu));
-			float gX = (this.PosX(Module1.fw));
+			float gY = (this.PosY(Module1.yLower));
+			float gX = (this.PosX(Module1.xLower));
 			float XX2 = nSpaceYWidth;
 			this.g.DrawString(str1, font, br1, gX - size.Width - XX2, gY - size.Height);
 			
-			str1 = Module1.ft.ToString();
+			str1 = Module1.yUpper.ToString();
 			size = g.MeasureString(str1, font);
-			float gX2 = (this.PosX(Module1.fw));
-			this.g.DrawString(str1, font, br1, gX2 - size.Width - XX2, this.PosY(Module1.ft));
+			float gX2 = (this.PosX(Module1.xLower));
+			this.g.DrawString(str1, font, br1, gX2 - size.Width - XX2, this.PosY(Module1.yUpper));
 			
 			// X, Y軸のラベルの表示
 			str1 = "X-軸：" + labelX + "   Y-軸：" + labelY;
@@ -359,56 +359,56 @@ namespace SimpleRegression
 			
 			// データをプロット
 			i = 0;
-			if (0 < Module1.fz) {
+			if (0 < Module1.count) {
 				do {
-					// Each point is drawn at (fy, fx), matching the predictor-on-X orientation of
+					// Each point is drawn at (xData, yData), matching the predictor-on-X orientation of
 					// the fit.
-					this.plot(this.PosX(Module1.fy[i]), this.PosY(Module1.fx[i]));
+					this.plot(this.PosX(Module1.xData[i]), this.PosY(Module1.yData[i]));
 					i = i + 1;
-				}while(i < Module1.fz);
+				}while(i < Module1.count);
 			}
 			
 			// 平均値計算ループ
 			vy = (vx = 0.0);
-			if (0 < Module1.fz) {
+			if (0 < Module1.count) {
 				i = 0;
 				do {
-					vy = Module1.fy[i] + vy;
-					vx = Module1.fx[i] + vx;
+					vy = Module1.xData[i] + vy;
+					vx = Module1.yData[i] + vx;
 					i = i + 1;
-				}while(i < Module1.fz);
+				}while(i < Module1.count);
 			}
-			// With no points (fz of 0), both means come out NaN and every statistic after them
+			// With no points (count of 0), both means come out NaN and every statistic after them
 			// does too.
-			b = vy / (double)(Module1.fz);
-			meanFx = vx / (double)(Module1.fz);
+			b = vy / (double)(Module1.count);
+			meanFx = vx / (double)(Module1.count);
 			
 			// 近似直線の計算
 			sxy = (syy = 0.0);
-			if (0 < Module1.fz) {
+			if (0 < Module1.count) {
 				i = 0;
 				do {
-					dev = Module1.fy[i] - b;
-					sxy = (Module1.fx[i] - meanFx) * dev + sxy;
+					dev = Module1.xData[i] - b;
+					sxy = (Module1.yData[i] - meanFx) * dev + sxy;
 					syy = dev * dev + syy;
 					i = i + 1;
-				}while(i < Module1.fz);
+				}while(i < Module1.count);
 			}
-			// Slope of fx on fy. fy is the predictor, plotted on X, and fx is the response,
-			// plotted on Y. syy is the sum of squared fy deviations from their mean b.
+			// Slope of yData on xData. xData is the predictor, plotted on X, and yData is the response,
+			// plotted on Y. syy is the sum of squared xData deviations from their mean b.
 			a = sxy / syy;
 			// The fitted line passes through the point of means (b, meanFx), so the intercept is
 			// meanFx - slope * b.
 			c = meanFx - a * b;
 			sse = (sst = (ssr = 0.0));
-			if (0 < Module1.fz) {
+			if (0 < Module1.count) {
 				i = 0;
 				do {
-					sse = Module1.wf(Module1.fx[i] - (Module1.fy[i] * a + c)) + sse;
-					sst = Module1.wf(Module1.fx[i] - meanFx) + sst;
-					ssr = Module1.wf(Module1.fy[i] * a + c - meanFx) + ssr;
+					sse = Module1.Square(Module1.yData[i] - (Module1.xData[i] * a + c)) + sse;
+					sst = Module1.Square(Module1.yData[i] - meanFx) + sst;
+					ssr = Module1.Square(Module1.xData[i] * a + c - meanFx) + ssr;
 					i = i + 1;
-				}while(i < Module1.fz);
+				}while(i < Module1.count);
 			}
 			rsq = ssr / sst;
 			r = Math.Sqrt(rsq);
@@ -416,15 +416,15 @@ namespace SimpleRegression
 			if (a < 0.0) {
 				r = r * (-1.0);
 			}
-			// The residual variance has fz - 2 degrees of freedom, since two coefficients are
+			// The residual variance has count - 2 degrees of freedom, since two coefficients are
 			// estimated.
-			mse = sse / (Module1.fz - 2.0);
+			mse = sse / (Module1.count - 2.0);
 			se = Math.Sqrt(mse / syy);
 			tval = a / se;
-			pLeft = Module1.ve(tval, Module1.fz - 2);
-			tq = Module1.vj(0.975, Module1.fz - 2);
-			fval = (sst - sse) / (sse / (Module1.fz - 2.0));
-			pF = Module1.vw(fval, 1.0, Module1.fz - 2);
+			pLeft = Module1.StudentTCdf(tval, Module1.count - 2);
+			tq = Module1.StudentTQuantile(0.975, Module1.count - 2);
+			fval = (sst - sse) / (sse / (Module1.count - 2.0));
+			pF = Module1.FCdf(fval, 1.0, Module1.count - 2);
 			
 			// The report is written only on the first Draw. Later redraws with new axis limits
 			// refresh only the chart.
@@ -436,9 +436,9 @@ namespace SimpleRegression
 				this.fout.WriteLine("R^2 = " + rsq.ToString("F3"));
 				this.fout.WriteLine("  r = " + r.ToString("F3"));
 				this.fout.WriteLine();
-				this.fout.WriteLine("t = " + tval.ToString("F3") + "   df = " + (Module1.fz - 2) + "   p_left = " + pLeft.ToString("F5") + "   p_right = " +
+				this.fout.WriteLine("t = " + tval.ToString("F3") + "   df = " + (Module1.count - 2) + "   p_left = " + pLeft.ToString("F5") + "   p_right = " +
 				                    (1.0 - pLeft).ToString("F5"));
-				this.fout.WriteLine("F = " + fval.ToString("F3") + "   df1 = " + 1 + "   df2 = " + Module1.fr.ToString() + "   p = " +
+				this.fout.WriteLine("F = " + fval.ToString("F3") + "   df1 = " + 1 + "   df2 = " + Module1.residualDf.ToString() + "   p = " +
 				                    (1.0 - pF).ToString("F5"));
 				this.fout.WriteLine();
 				// The half-width of the slope's interval is the 0.975 t quantile times the slope's
@@ -454,35 +454,35 @@ namespace SimpleRegression
 			this.pictureBox1.Image = this.pictureBox1.Image;
 			g.DrawString(data, font, br1, (float)((X - size.Width) * 0.5), (float)(int)(size.Height * 2.8));
 			
-			xs = Module1.fw;
-			xe = Module1.fv;
-			ys = a * Module1.fw + c;
-			ye = a * Module1.fv + c;
-			// Clip the fitted line to the Y limits by moving an end to where the line meets fu or
-			// ft. Example: with a = 2, c = 0 and fu = 1, an end that falls below fu moves to x =
+			xs = Module1.xLower;
+			xe = Module1.xUpper;
+			ys = a * Module1.xLower + c;
+			ye = a * Module1.xUpper + c;
+			// Clip the fitted line to the Y limits by moving an end to where the line meets yLower or
+			// yUpper. Example: with a = 2, c = 0 and yLower = 1, an end that falls below yLower moves to x =
 			// (1 - 0) / 2 = 0.5.
-			if (ys < Module1.fu) {
-				xs = (Module1.fu - c) / a;
-				ys = Module1.fu;
+			if (ys < Module1.yLower) {
+				xs = (Module1.yLower - c) / a;
+				ys = Module1.yLower;
 			}
-			if (ys > Module1.ft) {
-				xs = (Module1.ft - c) / a;
-				ys = Module1.ft;
+			if (ys > Module1.yUpper) {
+				xs = (Module1.yUpper - c) / a;
+				ys = Module1.yUpper;
 			}
-			if (ye < Module1.fu) {
-				xe = (Module1.fu - c) / a;
-				ye = Module1.fu;
+			if (ye < Module1.yLower) {
+				xe = (Module1.yLower - c) / a;
+				ye = Module1.yLower;
 			}
-			if (ye > Module1.ft) {
-				xe = (Module1.ft - c) / a;
-				ye = Module1.ft;
+			if (ye > Module1.yUpper) {
+				xe = (Module1.yUpper - c) / a;
+				ye = Module1.yUpper;
 			}
 			
 			System.Drawing.Pen p1 = new System.Drawing.Pen(System.Drawing.Color.Blue, 3);
 			g.DrawLine(p1, this.PosX(xs), this.PosY(ys), this.PosX(xe), this.PosY(ye));
 			
-			float YY = this.PosY(Module1.fu);
-			float XX = this.PosX((Module1.fv + Module1.fw) * 0.5);
+			float YY = this.PosY(Module1.yLower);
+			float XX = this.PosX((Module1.xUpper + Module1.xLower) * 0.5);
 			str1 = "R^2 = " + rsq.ToString("F3") + "   r = " + r.ToString("F3");
 			size = g.MeasureString(str1, font);
 			g.DrawString(str1, font, br1, (float)(XX - size.Width * 0.5), (float)(size.Height * 0.5 + YY));

@@ -19,14 +19,14 @@ namespace SimpleRegression
 			string[] names = lines[0].Split(',');
 			string[][] rows = lines.Skip(1).Select(l => l.Split(',')).ToArray();
 			
-			Module1.fy = rows.Select(c => double.Parse(c[0])).ToArray();
-			Module1.fx = rows.Select(c => double.Parse(c[1])).ToArray();
-			Module1.fz = rows.Length;
-			Module1.fr = Module1.fz - 2;
-			Module1.fw = Module1.fy.Min();
-			Module1.fv = Module1.fy.Max();
-			Module1.fu = Module1.fx.Min();
-			Module1.ft = Module1.fx.Max();
+			Module1.xData = rows.Select(c => double.Parse(c[0])).ToArray();
+			Module1.yData = rows.Select(c => double.Parse(c[1])).ToArray();
+			Module1.count = rows.Length;
+			Module1.residualDf = Module1.count - 2;
+			Module1.xLower = Module1.xData.Min();
+			Module1.xUpper = Module1.xData.Max();
+			Module1.yLower = Module1.yData.Min();
+			Module1.yUpper = Module1.yData.Max();
 			
 			using (StreamWriter fout = new StreamWriter(args[1])) {
 				DrawLine form = new DrawLine();

@@ -58,7 +58,7 @@ namespace SimpleRegression
 				Click(form, "buttonClose");
 			});
 			
-			Assert.Equal(8.0, Module1.fv);
+			Assert.Equal(8.0, Module1.xUpper);
 			Assert.Contains("  r = -0.", report);
 			Assert.Equal(report.IndexOf("Y = "), report.LastIndexOf("Y = "));
 		}
