@@ -192,8 +192,8 @@ namespace SimpleRegression
 		}
 		
 		/// <summary>
-		/// Maps a data X value linearly from [xLower, xUpper] onto pixels [x0, x1]. Example: x0 = 100, x1 =
-		/// 900, xLower = 0, xUpper = 10 and vx = 5 give 500.
+		/// Maps a data X value linearly from [xLower, xUpper] onto pixels [x0, x1]. Example: x0 =
+		/// 100, x1 = 900, xLower = 0, xUpper = 10 and vx = 5 give 500.
 		/// </summary>
 		private int PosX(double vx)
 		{
@@ -204,8 +204,8 @@ namespace SimpleRegression
 		}
 		
 		/// <summary>
-		/// Maps a data Y value from [yLower, yUpper] onto pixels [y0, y1]. Pixel Y grows downward, so yLower
-		/// lands at the lower pixel row y0.
+		/// Maps a data Y value from [yLower, yUpper] onto pixels [y0, y1]. Pixel Y grows downward,
+		/// so yLower lands at the lower pixel row y0.
 		/// </summary>
 		private int PosY(double vy)
 		{
@@ -217,10 +217,10 @@ namespace SimpleRegression
 		
 		private void plot(int ix, int iy)
 		{
-			int a = this.size_r;
-			int d = a * 2;
+			int radius = this.size_r;
+			int diameter = radius * 2;
 			
-			this.g.DrawEllipse(this.pn1, ix - a, iy - a, d, d);
+			this.g.DrawEllipse(this.pn1, ix - radius, iy - radius, diameter, diameter);
 		}
 		
 		/// <summary>
@@ -257,11 +257,11 @@ namespace SimpleRegression
 		}
 		
 		private unsafe void buttonDraw_Click(object sender, System.EventArgs e) {
-			double a, b, c;
-			int i, n;
-			double vy, vx, meanFx, sxy, syy, dev, sse, sst, ssr, rsq, r, mse, se, tval, pLeft, tq, fval, pF, ci;
+			double slope, meanX, intercept;
+			int i, width;
+			double sumX, sumY, meanY, sxy, sxx, dev, sse, sst, ssr, rsq, r, mse, se, tval, pLeft, tq, fval, pF, ci;
 			double xs, xe, ys, ye;
-			int acc;
+			int height;
 			string str1, str2;
 			
 			// The window is maximized before the bitmap is sized, so the picture fills the
@@ -274,12 +274,12 @@ namespace SimpleRegression
 			this.pictureBox1.Top = 0;
 			this.pictureBox1.Width = this.ClientSize.Width - this.pictureBox1.Left;
 			this.pictureBox1.Height = this.ClientSize.Height;
-			n = this.pictureBox1.Width;
-			acc = this.pictureBox1.Height;
+			width = this.pictureBox1.Width;
+			height = this.pictureBox1.Height;
 			// A new bitmap and Graphics are made on every Draw, so each redraw starts from a blank
 			// chart. The previous ones are disposed.
 			System.Drawing.Image old = this.pictureBox1.Image;
-			this.pictureBox1.Image = new System.Drawing.Bitmap(n, acc);
+			this.pictureBox1.Image = new System.Drawing.Bitmap(width, height);
 			if (old != null) {
 				this.g.Dispose();
 				old.Dispose();
@@ -288,7 +288,7 @@ namespace SimpleRegression
 			
 			//背景は白に塗りつぶす
 			System.Drawing.SolidBrush drp1 = new System.Drawing.SolidBrush(System.Drawing.Color.White);
-			g.FillRectangle(drp1, 0, 0, n, acc);
+			g.FillRectangle(drp1, 0, 0, width, height);
 			
 			// The axis limits are read back from the text boxes on every Draw, overwriting the
 			// shared Module1 values that SetValue copied in. A value that double.Parse cannot read
@@ -300,10 +300,10 @@ namespace SimpleRegression
 			
 			// The plot area spans 10%–90% of the width and 15%–90% of the height. The top margin
 			// leaves room for the axis label and coefficient lines.
-			this.x0 = (int)(n * 0.1);
-			this.x1 = (int)(n * 0.9);
-			this.y0 = (int)(acc * 0.9);
-			this.y1 = (int)(acc * 0.15);
+			this.x0 = (int)(width * 0.1);
+			this.x1 = (int)(width * 0.9);
+			this.y0 = (int)(height * 0.9);
+			this.y1 = (int)(height * 0.15);
 			
 			// フレーム書き込み
 			System.Drawing.Pen dr = new System.Drawing.Pen(System.Drawing.Color.Black, 3);
@@ -311,14 +311,14 @@ namespace SimpleRegression
 			                this.PosY(Module1.yLower) - this.PosY(Module1.yUpper));
 			
 			// The dot radius is 1% of the picture height, so dots scale with the window.
-			size_r = (int)(acc * 0.01);
+			size_r = (int)(height * 0.01);
 			System.Drawing.Color colordot = System.Drawing.Color.Black;
 			this.pn1 = new System.Drawing.Pen(colordot, 2);
 			System.Drawing.Font font = new System.Drawing.Font("ＭＳ ゴシック",
-			                                                   (int)(acc * 0.03), System.Drawing.GraphicsUnit.Pixel);
+			                                                   (int)(height * 0.03), System.Drawing.GraphicsUnit.Pixel);
 			System.Drawing.Brush br1 = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 			System.Drawing.SizeF size;
-			int HalfHeight;
+			int labelShift;
 			string data;
 			
 			// X, Y軸の最大値・最小値の表示
@@ -326,24 +326,24 @@ namespace SimpleRegression
 			size = g.MeasureString(str2, font);
 			// The factor is negative, so subtracting it moves the X-limit labels 0.3 of a text
 			// height below the frame's bottom edge.
-			HalfHeight = (int)(size.Height * (-0.3));
-			this.g.DrawString(str2, font, br1, this.PosX(Module1.xLower), this.PosY(Module1.yLower) - HalfHeight);
+			labelShift = (int)(size.Height * (-0.3));
+			this.g.DrawString(str2, font, br1, this.PosX(Module1.xLower), this.PosY(Module1.yLower) - labelShift);
 			
 			str1 = Module1.xUpper.ToString();
 			size = g.MeasureString(str1, font);
-			HalfHeight = (int)(size.Height * (-0.3));
+			labelShift = (int)(size.Height * (-0.3));
 			float X2 = (this.PosX(Module1.xUpper));
-			this.g.DrawString(str1, font, br1, X2 - size.Width, this.PosY(Module1.yLower) - HalfHeight);
+			this.g.DrawString(str1, font, br1, X2 - size.Width, this.PosY(Module1.yLower) - labelShift);
 			
 			// 半角スペースの大きさをチェック
 			System.Drawing.SizeF Yspace = g.MeasureString(" ", font);
-			int nSpaceYWidth = (int)Yspace.Width;
+			int spaceWidth = (int)Yspace.Width;
 			
 			str1 = Module1.yLower.ToString();
 			size = g.MeasureString(str1, font);
 			float gY = (this.PosY(Module1.yLower));
 			float gX = (this.PosX(Module1.xLower));
-			float XX2 = nSpaceYWidth;
+			float XX2 = spaceWidth;
 			this.g.DrawString(str1, font, br1, gX - size.Width - XX2, gY - size.Height);
 			
 			str1 = Module1.yUpper.ToString();
@@ -354,7 +354,7 @@ namespace SimpleRegression
 			// X, Y軸のラベルの表示
 			str1 = "X-軸：" + labelX + "   Y-軸：" + labelY;
 			size = g.MeasureString(str1, font);
-			float X = n;
+			float X = width;
 			g.DrawString(str1, font, br1, (float)((X - size.Width) * 0.5), size.Height * 1);
 			
 			// データをプロット
@@ -369,58 +369,58 @@ namespace SimpleRegression
 			}
 			
 			// 平均値計算ループ
-			vy = (vx = 0.0);
+			sumX = (sumY = 0.0);
 			if (0 < Module1.count) {
 				i = 0;
 				do {
-					vy = Module1.xData[i] + vy;
-					vx = Module1.yData[i] + vx;
+					sumX = Module1.xData[i] + sumX;
+					sumY = Module1.yData[i] + sumY;
 					i = i + 1;
 				}while(i < Module1.count);
 			}
 			// With no points (count of 0), both means come out NaN and every statistic after them
 			// does too.
-			b = vy / (double)(Module1.count);
-			meanFx = vx / (double)(Module1.count);
+			meanX = sumX / (double)(Module1.count);
+			meanY = sumY / (double)(Module1.count);
 			
 			// 近似直線の計算
-			sxy = (syy = 0.0);
+			sxy = (sxx = 0.0);
 			if (0 < Module1.count) {
 				i = 0;
 				do {
-					dev = Module1.xData[i] - b;
-					sxy = (Module1.yData[i] - meanFx) * dev + sxy;
-					syy = dev * dev + syy;
+					dev = Module1.xData[i] - meanX;
+					sxy = (Module1.yData[i] - meanY) * dev + sxy;
+					sxx = dev * dev + sxx;
 					i = i + 1;
 				}while(i < Module1.count);
 			}
-			// Slope of yData on xData. xData is the predictor, plotted on X, and yData is the response,
-			// plotted on Y. syy is the sum of squared xData deviations from their mean b.
-			a = sxy / syy;
-			// The fitted line passes through the point of means (b, meanFx), so the intercept is
-			// meanFx - slope * b.
-			c = meanFx - a * b;
+			// Slope of yData on xData. xData is the predictor, plotted on X, and yData is the
+			// response, plotted on Y. sxx is the sum of squared xData deviations from meanX.
+			slope = sxy / sxx;
+			// The fitted line passes through the point of means (meanX, meanY), so the intercept
+			// is meanY - slope * meanX.
+			intercept = meanY - slope * meanX;
 			sse = (sst = (ssr = 0.0));
 			if (0 < Module1.count) {
 				i = 0;
 				do {
-					sse = Module1.Square(Module1.yData[i] - (Module1.xData[i] * a + c)) + sse;
-					sst = Module1.Square(Module1.yData[i] - meanFx) + sst;
-					ssr = Module1.Square(Module1.xData[i] * a + c - meanFx) + ssr;
+					sse = Module1.Square(Module1.yData[i] - (Module1.xData[i] * slope + intercept)) + sse;
+					sst = Module1.Square(Module1.yData[i] - meanY) + sst;
+					ssr = Module1.Square(Module1.xData[i] * slope + intercept - meanY) + ssr;
 					i = i + 1;
 				}while(i < Module1.count);
 			}
 			rsq = ssr / sst;
 			r = Math.Sqrt(rsq);
 			// r takes the sign of the slope, because the square root of R² is never negative.
-			if (a < 0.0) {
+			if (slope < 0.0) {
 				r = r * (-1.0);
 			}
 			// The residual variance has count - 2 degrees of freedom, since two coefficients are
 			// estimated.
 			mse = sse / (Module1.count - 2.0);
-			se = Math.Sqrt(mse / syy);
-			tval = a / se;
+			se = Math.Sqrt(mse / sxx);
+			tval = slope / se;
 			pLeft = Module1.StudentTCdf(tval, Module1.count - 2);
 			tq = Module1.StudentTQuantile(0.975, Module1.count - 2);
 			fval = (sst - sse) / (sse / (Module1.count - 2.0));
@@ -431,7 +431,7 @@ namespace SimpleRegression
 			if(ck_draw == 0) {
 				ck_draw = 1;
 				this.fout.WriteLine();
-				this.fout.WriteLine("Y = " + c.ToString("F5") + " + " + a.ToString("F5") + " * X");
+				this.fout.WriteLine("Y = " + intercept.ToString("F5") + " + " + slope.ToString("F5") + " * X");
 				this.fout.WriteLine();
 				this.fout.WriteLine("R^2 = " + rsq.ToString("F3"));
 				this.fout.WriteLine("  r = " + r.ToString("F3"));
@@ -444,37 +444,37 @@ namespace SimpleRegression
 				// The half-width of the slope's interval is the 0.975 t quantile times the slope's
 				// standard error.
 				ci = tq * se;
-				this.fout.WriteLine("b1 の 95% 信頼区間 = [" + (a - ci).ToString("F3") + ", " + (ci + a).ToString("F3") + "]");
+				this.fout.WriteLine("b1 の 95% 信頼区間 = [" + (slope - ci).ToString("F3") + ", " + (ci + slope).ToString("F3") + "]");
 			}
 			
 			this.pictureBox1.Image = this.pictureBox1.Image;
 			
-			data = "b0 = " + c.ToString("F3") + "   b1 = " + a.ToString("F3");
+			data = "b0 = " + intercept.ToString("F3") + "   b1 = " + slope.ToString("F3");
 			size = g.MeasureString(data, font);
 			this.pictureBox1.Image = this.pictureBox1.Image;
 			g.DrawString(data, font, br1, (float)((X - size.Width) * 0.5), (float)(int)(size.Height * 2.8));
 			
 			xs = Module1.xLower;
 			xe = Module1.xUpper;
-			ys = a * Module1.xLower + c;
-			ye = a * Module1.xUpper + c;
-			// Clip the fitted line to the Y limits by moving an end to where the line meets yLower or
-			// yUpper. Example: with a = 2, c = 0 and yLower = 1, an end that falls below yLower moves to x =
-			// (1 - 0) / 2 = 0.5.
+			ys = slope * Module1.xLower + intercept;
+			ye = slope * Module1.xUpper + intercept;
+			// Clip the fitted line to the Y limits by moving an end to where the line meets yLower
+			// or yUpper. Example: with slope = 2, intercept = 0 and yLower = 1, an end that falls
+			// below yLower moves to x = (1 - 0) / 2 = 0.5.
 			if (ys < Module1.yLower) {
-				xs = (Module1.yLower - c) / a;
+				xs = (Module1.yLower - intercept) / slope;
 				ys = Module1.yLower;
 			}
 			if (ys > Module1.yUpper) {
-				xs = (Module1.yUpper - c) / a;
+				xs = (Module1.yUpper - intercept) / slope;
 				ys = Module1.yUpper;
 			}
 			if (ye < Module1.yLower) {
-				xe = (Module1.yLower - c) / a;
+				xe = (Module1.yLower - intercept) / slope;
 				ye = Module1.yLower;
 			}
 			if (ye > Module1.yUpper) {
-				xe = (Module1.yUpper - c) / a;
+				xe = (Module1.yUpper - intercept) / slope;
 				ye = Module1.yUpper;
 			}
 			
