@@ -197,10 +197,7 @@ namespace SimpleRegression
 		/// </summary>
 		private int PosX(double vx)
 		{
-			int bx = this.x0;
-			
-			return ((int)(((this.x1 - bx) * (vx - Module1.xLower)) / (Module1.xUpper - Module1.xLower) + bx));
-			
+			return (int)(((this.x1 - this.x0) * (vx - Module1.xLower)) / (Module1.xUpper - Module1.xLower) + this.x0);
 		}
 		
 		/// <summary>
@@ -209,10 +206,7 @@ namespace SimpleRegression
 		/// </summary>
 		private int PosY(double vy)
 		{
-			int by = this.y0;
-			
-			return ((int)(by - (by - this.y1) * (vy - Module1.yLower) / (Module1.yUpper - Module1.yLower)));
-			
+			return (int)(this.y0 - (this.y0 - this.y1) * (vy - Module1.yLower) / (Module1.yUpper - Module1.yLower));
 		}
 		
 		private void plot(int ix, int iy)
@@ -239,9 +233,9 @@ namespace SimpleRegression
 		/// </summary>
 		public void SetValue(string vLabelX, string vLabelY) {
 			this.textBoxXU.Text = Module1.xUpper.ToString();
-			this.textBoxXL.Text = ((double)(Module1.xLower)).ToString();
-			this.textBoxYU.Text = ((double)(Module1.yUpper)).ToString();
-			this.textBoxYL.Text = ((double)(Module1.yLower)).ToString();
+			this.textBoxXL.Text = Module1.xLower.ToString();
+			this.textBoxYU.Text = Module1.yUpper.ToString();
+			this.textBoxYL.Text = Module1.yLower.ToString();
 			
 			this.labelX = vLabelX;
 			this.labelY = vLabelY;
@@ -256,7 +250,7 @@ namespace SimpleRegression
 			this.pf.Close();
 		}
 		
-		private unsafe void buttonDraw_Click(object sender, System.EventArgs e) {
+		private void buttonDraw_Click(object sender, System.EventArgs e) {
 			double slope, meanX, intercept;
 			int i, width;
 			double sumX, sumY, meanY, sxy, sxx, dev, sse, sst, ssr, rsq, r, mse, se, tval, pLeft, tq, fval, pF, ci;
@@ -312,8 +306,7 @@ namespace SimpleRegression
 			
 			// The dot radius is 1% of the picture height, so dots scale with the window.
 			size_r = (int)(height * 0.01);
-			System.Drawing.Color colordot = System.Drawing.Color.Black;
-			this.pn1 = new System.Drawing.Pen(colordot, 2);
+			this.pn1 = new System.Drawing.Pen(System.Drawing.Color.Black, 2);
 			System.Drawing.Font font = new System.Drawing.Font("ＭＳ ゴシック",
 			                                                   (int)(height * 0.03), System.Drawing.GraphicsUnit.Pixel);
 			System.Drawing.Brush br1 = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
@@ -332,30 +325,23 @@ namespace SimpleRegression
 			str1 = Module1.xUpper.ToString();
 			size = g.MeasureString(str1, font);
 			labelShift = (int)(size.Height * (-0.3));
-			float X2 = (this.PosX(Module1.xUpper));
-			this.g.DrawString(str1, font, br1, X2 - size.Width, this.PosY(Module1.yLower) - labelShift);
+			this.g.DrawString(str1, font, br1, this.PosX(Module1.xUpper) - size.Width, this.PosY(Module1.yLower) - labelShift);
 			
 			// 半角スペースの大きさをチェック
-			System.Drawing.SizeF Yspace = g.MeasureString(" ", font);
-			int spaceWidth = (int)Yspace.Width;
+			int spaceWidth = (int)g.MeasureString(" ", font).Width;
 			
 			str1 = Module1.yLower.ToString();
 			size = g.MeasureString(str1, font);
-			float gY = (this.PosY(Module1.yLower));
-			float gX = (this.PosX(Module1.xLower));
-			float XX2 = spaceWidth;
-			this.g.DrawString(str1, font, br1, gX - size.Width - XX2, gY - size.Height);
+			this.g.DrawString(str1, font, br1, this.PosX(Module1.xLower) - size.Width - spaceWidth, this.PosY(Module1.yLower) - size.Height);
 			
 			str1 = Module1.yUpper.ToString();
 			size = g.MeasureString(str1, font);
-			float gX2 = (this.PosX(Module1.xLower));
-			this.g.DrawString(str1, font, br1, gX2 - size.Width - XX2, this.PosY(Module1.yUpper));
+			this.g.DrawString(str1, font, br1, this.PosX(Module1.xLower) - size.Width - spaceWidth, this.PosY(Module1.yUpper));
 			
 			// X, Y軸のラベルの表示
 			str1 = "X-軸：" + labelX + "   Y-軸：" + labelY;
 			size = g.MeasureString(str1, font);
-			float X = width;
-			g.DrawString(str1, font, br1, (float)((X - size.Width) * 0.5), size.Height * 1);
+			g.DrawString(str1, font, br1, (float)((width - size.Width) * 0.5), size.Height);
 			
 			// データをプロット
 			i = 0;
@@ -380,8 +366,8 @@ namespace SimpleRegression
 			}
 			// With no points (count of 0), both means come out NaN and every statistic after them
 			// does too.
-			meanX = sumX / (double)(Module1.count);
-			meanY = sumY / (double)(Module1.count);
+			meanX = sumX / Module1.count;
+			meanY = sumY / Module1.count;
 			
 			// 近似直線の計算
 			sxy = (sxx = 0.0);
@@ -447,12 +433,9 @@ namespace SimpleRegression
 				this.fout.WriteLine("b1 の 95% 信頼区間 = [" + (slope - ci).ToString("F3") + ", " + (ci + slope).ToString("F3") + "]");
 			}
 			
-			this.pictureBox1.Image = this.pictureBox1.Image;
-			
 			data = "b0 = " + intercept.ToString("F3") + "   b1 = " + slope.ToString("F3");
 			size = g.MeasureString(data, font);
-			this.pictureBox1.Image = this.pictureBox1.Image;
-			g.DrawString(data, font, br1, (float)((X - size.Width) * 0.5), (float)(int)(size.Height * 2.8));
+			g.DrawString(data, font, br1, (float)((width - size.Width) * 0.5), (float)(int)(size.Height * 2.8));
 			
 			xs = Module1.xLower;
 			xe = Module1.xUpper;
@@ -481,13 +464,10 @@ namespace SimpleRegression
 			System.Drawing.Pen p1 = new System.Drawing.Pen(System.Drawing.Color.Blue, 3);
 			g.DrawLine(p1, this.PosX(xs), this.PosY(ys), this.PosX(xe), this.PosY(ye));
 			
-			float YY = this.PosY(Module1.yLower);
-			float XX = this.PosX((Module1.xUpper + Module1.xLower) * 0.5);
 			str1 = "R^2 = " + rsq.ToString("F3") + "   r = " + r.ToString("F3");
 			size = g.MeasureString(str1, font);
-			g.DrawString(str1, font, br1, (float)(XX - size.Width * 0.5), (float)(size.Height * 0.5 + YY));
-			
-			return;
+			g.DrawString(str1, font, br1, (float)(this.PosX((Module1.xUpper + Module1.xLower) * 0.5) - size.Width * 0.5),
+			             (float)(size.Height * 0.5 + this.PosY(Module1.yLower)));
 		}
 		
 		private void buttonSave_Click(object sender, System.EventArgs e)
